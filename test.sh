@@ -1,10 +1,10 @@
 #!/bin/sh
-# Installs what is missing, builds DMNMns and runs its tests under Mono.
+# Installs what is missing (Mono, Xvfb, Blender), builds DMNMns and runs its tests under Mono.
 set -e
 cd "$(dirname "$0")"
-if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null || ! command -v xauth >/dev/null; then
+if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null || ! command -v xauth >/dev/null || ! command -v blender >/dev/null; then
 	apt-get update
-	DEBIAN_FRONTEND=noninteractive apt-get install -y --no-install-recommends mono-complete xvfb xauth
+	DEBIAN_FRONTEND=noninteractive apt-get install -y --no-install-recommends mono-complete xvfb xauth blender
 fi
 dotnet build tests/DMNMns.Tests
 xvfb-run -a mono "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \

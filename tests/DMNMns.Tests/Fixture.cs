@@ -138,13 +138,13 @@ for b in (bpy.data.armatures[0].bones if bpy.data.armatures else []):
 for o in bpy.data.objects:
 	if o.type == 'MESH' and o.name != 'Cube':
 		me = o.data
-		print('mesh', o.name, len(me.vertices), sorted(p.loop_total for p in me.polygons), [round(v, 4) for v in o.location],
+		print('mesh', o.name, len(me.vertices), [(p.loop_total, p.material_index) for p in me.polygons], [round(v, 4) for v in o.location],
 			o.parent and o.parent.name, [g.name for g in o.vertex_groups], len(me.uv_layers), [m.name for m in me.materials])
 for m in bpy.data.materials:
 	if m.node_tree:
 		print('mat', m.name, [n.image.name for n in m.node_tree.nodes if n.type == 'TEX_IMAGE'])
 for a in bpy.data.actions:
-	print('action', a.name, len(a.fcurves), sorted(set(k.co.x for fc in a.fcurves for k in fc.keyframe_points)))
+	print('action', a.name, len(a.fcurves), sorted(set(k.co.x for fc in a.fcurves for k in fc.keyframe_points)), round(a.fcurves[0].keyframe_points[0].co.y, 4))
 ";
 	}
 }

@@ -74,5 +74,24 @@ namespace DMNMns.Tests
 			Assert.Contains("bone.setPoseRot('Motn01', [", py);
 			Assert.Contains("bone.setPoseRot('Motn02', [", py);
 		}
+
+		[Fact]
+		public void Exported_script_builds_the_model_in_Blender()
+		{
+			string output;
+			using (VForm2 form = new VForm2())
+			{
+				output = Fixture.Blender(Path.Combine(Convert(form), "MUMMY.py"));
+			}
+			Assert.Contains("bone B000 None [0.01, 0.02, 0.03]", output);
+			Assert.Contains("bone B002 B000 [0.011, 0.022, 0.033]", output);
+			Assert.Contains("bone B001 B000 [0.0101, 0.0202, 0.0303]", output);
+			Assert.Contains("mesh MUMMY_1 4 [(4, 0), (3, 1)] [0.011, 0.022, 0.033] Armature ['B002'] 1 ['mat0', 'mat1']", output);
+			Assert.Contains("mesh MUMMY_2 4 [(4, 0), (3, 1)] [0.0101, 0.0202, 0.0303] Armature ['B001'] 1 ['mat0', 'mat1']", output);
+			Assert.Contains("mat mat0 ['tex0']", output);
+			Assert.Contains("mat mat1 ['tex1']", output);
+			Assert.Contains("action Motn01 12 [0.0, 10.0] 0.996", output);
+			Assert.Contains("action Motn02 12 [0.0, 12.0]", output);
+		}
 	}
 }

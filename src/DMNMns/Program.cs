@@ -9,11 +9,11 @@ namespace DMNMns
 		/// The main entry point for the application.
 		/// </summary>
 		[STAThread]
-		static void Main()
+		static void Main(string[] args)
 		{
 			Application.EnableVisualStyles();
 			Application.SetCompatibleTextRenderingDefault(false);
-			Application.Run(new VForm2());
+			Application.Run(args.Length > 0 && args[0] == "VForm" ? (Form)new VForm() : new VForm2());
 		}
 	}
 }

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace DMNMns.Tests
@@ -103,6 +104,28 @@ namespace DMNMns.Tests
 				}
 			}
 			return dirTex;
+		}
+
+		// Starts the program copied into dir, there; true when it still runs once fp holds last
+		public static bool Start(string dir, string args, string fp, string last)
+		{
+			File.Copy(typeof(VForm2).Assembly.Location, Path.Combine(dir, "DMNMns.exe"), true);
+			ProcessStartInfo psi = new ProcessStartInfo("mono", "DMNMns.exe " + args);
+			psi.WorkingDirectory = dir;
+			psi.UseShellExecute = false;
+			using (Process p = Process.Start(psi))
+			{
+				for (int a = 0 ; a < 600 && !(File.Exists(fp) && File.ReadAllText(fp).Contains(last)) ; a ++)
+				{
+					Thread.Sleep(100);
+				}
+				bool running = !p.HasExited;
+				if (running)
+				{
+					p.Kill();
+				}
+				return running;
+			}
 		}
 
 		public static object Call(object form, string name, params object[] args)

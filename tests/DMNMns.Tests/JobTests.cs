@@ -1,6 +1,6 @@
-using System.Diagnostics;
+using System;
 using System.IO;
-using System.Threading;
+using System.Linq;
 using Xunit;
 
 namespace DMNMns.Tests
@@ -11,24 +11,11 @@ namespace DMNMns.Tests
 		public void Start_opens_VForm2_which_converts_P_MUMMY_on_Load()
 		{
 			string dir = Fixture.Folder();
-			File.Copy(typeof(VForm2).Assembly.Location, Path.Combine(dir, "DMNMns.exe"));
 			File.WriteAllBytes(Path.Combine(dir, @"P:\MUMMY.MNS"), Fixture.Mns());
 			// on Linux a backslash is part of a name: the base name is "P:\MUMMY"
 			Fixture.Textures(dir, @"P:\MUMMY", 0, 1);
 			string fppy = Path.Combine(dir, @"P:\MUMMY.py");
-			ProcessStartInfo psi = new ProcessStartInfo("mono", "DMNMns.exe");
-			psi.WorkingDirectory = dir;
-			psi.UseShellExecute = false;
-			using (Process p = Process.Start(psi))
-			{
-				for (int a = 0 ; a < 600 && !(File.Exists(fppy) && File.ReadAllText(fppy).Contains("scene.update(1)")) ; a ++)
-				{
-					Thread.Sleep(100);
-				}
-				bool running = !p.HasExited;
-				p.Kill();
-				Assert.True(running);
-			}
+			Assert.True(Fixture.Start(dir, "", fppy, "scene.update(1)"));
 			Assert.Contains("bone.setPoseRot('Motn02', [", File.ReadAllText(fppy));
 			Assert.True(File.Exists(Path.Combine(dir, @"P:\MUMMY_1.png")));
 		}
@@ -92,6 +79,49 @@ namespace DMNMns.Tests
 			Assert.Contains("mat mat1 ['tex1']", output);
 			Assert.Contains("action Motn01 12 [0.0, 10.0] 0.996", output);
 			Assert.Contains("action Motn02 12 [0.0, 12.0]", output);
+		}
+	
+		[Fact]
+		public void VForm_started_with_its_argument_dumps_SC_Body1_and_writes_SC_py_that_Blender_builds()
+		{
+			string dir = Fixture.Folder();
+			byte[] b = new byte[2228];
+			for (int a = 0 ; a < 40 ; a ++)
+			{
+				Fixture.I(b, 104 + 12*a, 100*a);	// model 0's vertices, tb1
+				Fixture.I(b, 108 + 12*a, -10*a);
+				Fixture.I(b, 1048 + 12*a, a);	// tb1b
+			}
+			for (int a = 0 ; a < 38 ; a ++)
+			{
+				for (int k = 0 ; k < 4 ; k ++)
+				{
+					Fixture.H(b, 584 + 12*a + 2*k, Math.Min(a + k, 39));	// model 0's faces, tb2; the last one 37, 38, 39, 39
+				}
+			}
+			for (int a = 0 ; a < 28 ; a ++)
+			{
+				Fixture.I(b, 1556 + 12*a, 100*a);	// model 1's vertices
+				Fixture.I(b, 1564 + 12*a, 10*(a % 3));
+				for (int k = 0 ; k < 4 ; k ++)
+				{
+					Fixture.H(b, 1892 + 12*a + 2*k, (a + k) % 28);
+				}
+			}
+			File.WriteAllBytes(Path.Combine(dir, "SC_Body1.bin"), b);
+			string fppy = Path.Combine(dir, "SC.py");
+			Assert.True(Fixture.Start(dir, "VForm", fppy, "ya.MeshToOb('SC_1')"));
+			string output = Fixture.Blender(fppy);
+			Assert.Contains("mesh SC_0 40 [" + string.Join(", ", Enumerable.Repeat("(4, 0)", 37)) + ", (3, 0)] [0.0, 0.0, 0.0] None [] 0 []", output);
+			Assert.Contains("mesh SC_1 28 [" + string.Join(", ", Enumerable.Repeat("(4, 0)", 28)) + "] [0.0, 0.0, 0.0] None [] 0 []", output);
+
+			using (VForm form = new VForm())
+			{
+				Fixture.Call(form, "VForm_Load", null, EventArgs.Empty);
+				Assert.Contains(" 1:     100     -10       0", Fixture.Text(form, "tb1"));
+				Assert.Contains("39:       0       0      39", Fixture.Text(form, "tb1b"));
+				Assert.EndsWith("0025 0026 0027 0027 0000 0000 " + Environment.NewLine, Fixture.Text(form, "tb2"));
+			}
 		}
 	}
 }

@@ -59,6 +59,7 @@ namespace DMNMns.Tests
 			Assert.Contains("  [0, 1, 2, 3], #face0 quad", py);
 			Assert.Contains("  [0, 1, 2], #face1 tri", py);
 			Assert.Contains("bone.setPoseRot('Motn01', [", py);
+			Assert.Contains("{'b':'B000', 'qw':     0.996043, 'qx':    0.0871424, 'qy':  0.001521075, 'qz':   0.01738598 },", py);
 			Assert.Contains("bone.setPoseRot('Motn02', [", py);
 		}
 

@@ -12,7 +12,7 @@ namespace DMNMns.Tests
 	// Test data and helpers: a small .MNS written big-endian, working folders, forms' private parts, processes
 	static class Fixture
 	{
-		public const int MOTN = 600;
+		const int MOTN = 600;
 		static int[] square = { 0, 0, 0, 1000, 0, 0, 1000, 1000, 0, 0, 1000, 0 };
 
 		// Root (jref 0) with child A (jref 2), whose sibling is B (jref 1); each mesh: a quad of texture 0 and a

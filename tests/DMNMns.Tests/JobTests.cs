@@ -81,7 +81,7 @@ namespace DMNMns.Tests
 			Assert.Contains("action Motn01 12 [0.0, 10.0] 0.996", output);
 			Assert.Contains("action Motn02 12 [0.0, 12.0]", output);
 		}
-	
+
 		[Fact]
 		public void VForm_started_with_its_argument_dumps_SC_Body1_and_writes_SC_py_that_Blender_builds()
 		{

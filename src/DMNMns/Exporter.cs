@@ -1,6 +1,7 @@
 using DMNMns.Properties;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using SlimDX;
 
@@ -12,7 +13,7 @@ namespace DMNMns
 
 		public static string Py(Mns mns, string prefix, string[] alfppic)
 		{
-			StringWriter sw = new StringWriter();
+			StringWriter sw = new StringWriter(CultureInfo.InvariantCulture);
 			sw.WriteLine(Resources.Base);
 
 			sw.WriteLine("mat = MyMats()");
@@ -162,7 +163,7 @@ namespace DMNMns
 					{
 						result += ',';
 					}
-					result += string.Format("[{0},{1}]", uv.X, uv.Y);
+					result += string.Format(CultureInfo.InvariantCulture, "[{0},{1}]", uv.X, uv.Y);
 				}
 				return result;
 			}

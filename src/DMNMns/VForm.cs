@@ -116,7 +116,7 @@ namespace DMNMns
 		{
 			public static string Py(Model[] almdl)
 			{
-				StringWriter sw = new StringWriter();
+				StringWriter sw = new StringWriter(System.Globalization.CultureInfo.InvariantCulture);
 				sw.WriteLine(Properties.Resources.Base);
 
 				int meshRef = 0;

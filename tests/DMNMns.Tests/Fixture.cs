@@ -113,6 +113,7 @@ namespace DMNMns.Tests
 			ProcessStartInfo psi = new ProcessStartInfo("mono", "DMNMns.exe " + args);
 			psi.WorkingDirectory = dir;
 			psi.UseShellExecute = false;
+			psi.EnvironmentVariables["LANG"] = "de_DE.UTF-8";	// a decimal comma
 			using (Process p = Process.Start(psi))
 			{
 				for (int a = 0 ; a < 600 && !(File.Exists(fp) && File.ReadAllText(fp).Contains(last)) ; a ++)

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -28,7 +29,16 @@ namespace DMNMns.Tests
 			Fixture.Textures(dir, "MUMMY", 0, 1);
 			string dirExport = Path.Combine(dir, "export");
 			Directory.CreateDirectory(dirExport);
-			Fixture.Call(form, "ConvertIt", fpmns, dirExport);
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");	// a decimal comma must not reach the script
+			try
+			{
+				Fixture.Call(form, "ConvertIt", fpmns, dirExport);
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 			return dirExport;
 		}
 

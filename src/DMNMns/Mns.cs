@@ -40,7 +40,7 @@ namespace DMNMns {
             if (!walkedOffsets.Add(off))
                 throw new InvalidDataException("Mesh tree refers back to an already read node at offset " + off);
             si.Position = off;
-            int jref = (ushort)br.ReadUInt16(); // joint ref (- 8)
+            int jref = br.ReadUInt16(); // joint ref (- 8)
 
             UInt16 sum=br.ReadUInt16();
             UInt16 unk0e=br.ReadUInt16();
@@ -264,27 +264,25 @@ namespace DMNMns {
         //--- props -----------
 
         public int Vert0 {
-            get { return (ushort)v0; }
+            get { return v0; }
         }
         public int Vert1 {
-            get { return (ushort)v1; }
+            get { return v1; }
         }
         public int Vert2 {
-            get { return (ushort)v2; }
+            get { return v2; }
         }
         public int Vert3 {
-            get { return (ushort)v3; }
+            get { return v3; }
         }
         public int TextureIndex {
             get {
-                int i = f1 & 0x00FF;
-                return i;
+                return f1 & 0x00FF;
             }
         }
         public int TextureFlip {
             get {
-                int f = (f1 >> 14) & 0x0003;
-                return f;
+                return (f1 >> 14) & 0x0003;
             }
         }
         public int[] Verts {

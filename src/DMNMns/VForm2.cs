@@ -100,31 +100,31 @@ namespace DMNMns
 			StringWriter sw3 = new StringWriter();
 			BER br2 = new BER(si);
 			si.Position = 32;
-			int offs1 = br2.ReadInt32();
-			si.Position = offs1;
+			int offMotn = br2.ReadInt32();
+			si.Position = offMotn;
 			br2.ReadInt32();
 			br2.ReadInt32();
-			int a1b = br2.ReadInt32();
-			int a1c = br2.ReadInt32();
-			sw3.WriteLine("{0} {1}", a1b, a1c);
+			int cntMotn = br2.ReadInt32();
+			int cntMesh = br2.ReadInt32();
+			sw3.WriteLine("{0} {1}", cntMotn, cntMesh);
 			sw3.WriteLine();
-			for (int ia = 0 ; ia < a1b ; ia ++)
+			for (int ia = 0 ; ia < cntMotn ; ia ++)
 			{
-				si.Position = offs1+16+ia*4;
-				int offs2 = br2.ReadInt32();
-				sw3.WriteLine("{0:x}", offs2);
+				si.Position = offMotn+16+ia*4;
+				int offFrame = br2.ReadInt32();
+				sw3.WriteLine("{0:x}", offFrame);
 				for (int ib = 0 ; ; ib ++)
 				{
-					si.Position = offs1 + offs2 + ib*4;
-					int offs3 = br2.ReadInt32();
-					si.Position = offs1 + offs3;
-					if (offs3 == 0 || offs3 == unchecked((int)0xffffffff))
+					si.Position = offMotn + offFrame + ib*4;
+					int offMe = br2.ReadInt32();
+					si.Position = offMotn + offMe;
+					if (offMe == 0 || offMe == unchecked((int)0xffffffff))
 					{	// empty space
 						break;
 					}
 					ushort usA = br2.ReadUInt16();
 					ushort usB = br2.ReadUInt16();
-					int byrest = 20 + 8*a1c;
+					int byrest = 20 + 8*cntMesh;
 					if (usB == 2)
 					{
 						byrest += 4;
@@ -141,14 +141,14 @@ namespace DMNMns
 					{
 						byrest += 12;
 					}
-					sw3.WriteLine("\t{0:x}\t{1:x}", offs3, byrest);
+					sw3.WriteLine("\t{0:x}\t{1:x}", offMe, byrest);
 					sw3.Write("\t\t");
 					sw3.Write("{0:x4} ", usA);
 					sw3.Write("{0:x4} ", usB);
-					for (int my = 0 ; my < byrest/2-2 ; my ++)
+					for (int ic = 0 ; ic < byrest/2-2 ; ic ++)
 					{
-						int you = br2.ReadUInt16();
-						sw3.Write("{0:x4} ", you);
+						int word = br2.ReadUInt16();
+						sw3.Write("{0:x4} ", word);
 					}
 					sw3.WriteLine();
 				}

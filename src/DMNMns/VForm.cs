@@ -11,12 +11,12 @@ namespace DMNMns
 		MemoryStream si;
 		Model mdl;
 
-		private class Vert
+		private class Face
 		{
 			public ushort v0, v1, v2, v3;
 			public ushort f0, f1;
 
-			public Vert(BER br)
+			public Face(BER br)
 			{
 				v0 = br.ReadUInt16();
 				v1 = br.ReadUInt16();
@@ -30,7 +30,7 @@ namespace DMNMns
 		private class Model
 		{
 			public SlimDX.Vector3[] alv;
-			public Vert[] alve;
+			public Face[] alface;
 
 			public Model(Stream si, int pos0, int cnt0, int pos1, int cnt1)
 			{
@@ -45,10 +45,10 @@ namespace DMNMns
 					alv[a] = new SlimDX.Vector3(xx, yy, zz);
 				}
 				si.Position = pos1;
-				alve = new Vert[cnt1];
+				alface = new Face[cnt1];
 				for (int a = 0 ; a < cnt1 ; a ++)
 				{
-					alve[a] = new Vert(br);
+					alface[a] = new Face(br);
 				}
 			}
 		}
@@ -132,10 +132,10 @@ namespace DMNMns
 					}
 					sw.WriteLine(" ])");
 					sw.WriteLine("ya.AddFaces([");
-					foreach (Vert vt in mdl.alve)
+					foreach (Face mf in mdl.alface)
 					{
 						sw.WriteLine(" [{0}, {1}, {2}, {3}],",
-							vt.v0, vt.v1, vt.v2, vt.v3);
+							mf.v0, mf.v1, mf.v2, mf.v3);
 					}
 					sw.WriteLine(" ])");
 					sw.WriteLine("ya.MeshToOb('SC_{0}')", meshRef);
